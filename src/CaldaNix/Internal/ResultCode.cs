@@ -1,0 +1,52 @@
+namespace CaldaNix.Internal
+{
+    internal enum ResultCode
+    {
+        /// <summary>
+        /// Grouped by hundreds: 0 to 10 general, 100s launching, 200s login, 300 player, 400
+        /// payment. OrangeResult looks codes up with Enum.IsDefined, so renumbering changes which
+        /// codes get messages.
+        /// </summary>
+        RESULT_SUCCESS = 0,
+        RESULT_REQUEST_TIMEOUT = 1,
+        RESULT_ERROR_HTTP_STATUS = 2,
+        RESULT_INVALID_PARAMETER = 3,
+        RESULT_SERVER_ERROR = 4,
+        RESULT_NOT_EQUAL_TRANSACTION_ID = 5,
+        RESULT_NOT_SUPPORT_DOMAIN = 6,
+        RESULT_DUPLICATED_REQUEST = 7,
+        RESULT_NOT_INITIALIZED = 8,
+        RESULT_NOT_REGISTERED_IN_HSA = 9,
+        RESULT_AUTH_FAILURE_TOAST_AUTHENTICATION = 10,
+        
+        // Launching relative
+        RESULT_LAUNCHING_FAILURE_LOAD_LAUNCHINGINFO = 100,
+        RESULT_LAUNCHING_UNREGISTERED_GAME = 101,
+        RESULT_LAUNCHING_REQUIRE_UPDATE = 102,
+        RESULT_LAUNCHING_RECOMMEND_UPDATE = 103,
+        RESULT_LAUNCHING_ALL_INSPECTION = 104,
+        RESULT_LAUNCHING_GAME_INSPECTION = 105,
+        RESULT_LAUNCHING_PLATFORM_INSPECTION = 106,
+        RESULT_LAUNCHING_FAILURE_RESOURCES_UPDATE = 107,
+        RESULT_LAUNCHING_BLOCKED_DEVICE = 108,
+        RESULT_LAUNCHING_UNREGISTERED_DEVICE = 109,
+        RESULT_LAUNCHING_CLOSED_SERVICE = 110,
+        RESULT_LAUNCHING_INTERNAL_ERROR = 111,
+        RESULT_LAUNCHING_UNKNOWN_ERROR = 112,
+        
+        // Login, Auth relative
+        RESULT_FACEBOOK_FAILURE_LOGIN = 200,
+        RESULT_FACEBOOK_FAILURE_GET_USERINFO = 201,
+        RESULT_FACEBOOK_FAILURE_CANVAS_PAY = 202,
+        RESULT_FACEBOOK_ERROR = 203,
+        
+        // Player relative
+        RESULT_PLAYER_INVALID_PHOTOSERVER_URL = 300,
+        
+        // Payment relative
+        RESULT_PAYMENT_INVALID_TRANSACTION_ID = 400,
+        RESULT_PAYMENT_INVALID_REQUEST_ID = 401,
+        RESULT_PAYMENT_INVALID_PRODUCT_URL = 402,
+        RESULT_PAYMENT_USER_CANCEL_ORDER = 403,
+    }
+}
