@@ -46,11 +46,11 @@ namespace CaldaNix.Internal
             long hHandle = CallbackHandler.AddCallback(callback);
 
             // A call made while a login is pending is answered at once with
-            // E_ORANGE_ALREADY_TRY_LOGIN, through the handle just registered for it, so that
+            // RESULT_DUPLICATED_REQUEST, through the handle just registered for it, so that
             // caller still gets its callback.
             if (loginState == ProcessStatus.STATE_WAIT)
             {
-                this.OnLogin(hHandle, new OrangeResult(OrangeErrorCode.E_ORANGE_ALREADY_TRY_LOGIN));
+                this.OnLogin(hHandle, new OrangeResult((int)ResultCode.RESULT_DUPLICATED_REQUEST));
                 return;
             }
 
@@ -74,7 +74,7 @@ namespace CaldaNix.Internal
 
         /// <summary>
         /// Starts a social-account login. datas must hold accessToken, the SNS token. Without it
-        /// the login fails with E_ORANGE_INVALID_SNS_ACCESS after the wait state was set, and
+        /// the login fails with RESULT_INVALID_PARAMETER after the wait state was set, and
         /// OnLogin then marks it completed.
         /// </summary>
         internal protected void HspLogin(LoginType loginType, IDictionary<string, string> datas, object callback)
@@ -83,7 +83,7 @@ namespace CaldaNix.Internal
 
             if (loginState == ProcessStatus.STATE_WAIT)
             {
-                this.OnLogin(hHandle, new OrangeResult(OrangeErrorCode.E_ORANGE_ALREADY_TRY_LOGIN));
+                this.OnLogin(hHandle, new OrangeResult((int)ResultCode.RESULT_DUPLICATED_REQUEST));
                 return;
             }
 
@@ -99,7 +99,7 @@ namespace CaldaNix.Internal
             String accessToken;
             if (!datas.TryGetValue("accessToken", out accessToken))
             {
-                this.OnLogin(hHandle, new OrangeResult(OrangeErrorCode.E_ORANGE_INVALID_SNS_ACCESS));
+                this.OnLogin(hHandle, new OrangeResult((int)ResultCode.RESULT_INVALID_PARAMETER));
                 return;
             }
 
@@ -181,9 +181,9 @@ namespace CaldaNix.Internal
             // On timeout the out values keep their defaults; OnRequestLogin copies them only when
             // result succeeds.
             if (link.IsDone)
-                result = p.CheckAnsPeldevioGuestLogin(link.Bytes, out memberNo, out nickname, out profile, out thumbnail, out token);
+                result = p.CheckAnsPeldevioGuestLogin(link.Bytes, ref memberNo, ref nickname, ref profile, ref thumbnail, ref token);
             else
-                result = new OrangeResult(OrangeErrorCode.E_ORANGE_TIMEOUT);
+                result = new OrangeResult((int)ResultCode.RESULT_REQUEST_TIMEOUT);
 
             OnRequestLogin(handle, memberNo, nickname, profile, thumbnail, token, result);
         }
@@ -194,7 +194,7 @@ namespace CaldaNix.Internal
             // Unlike the Peldevio guest request, this one also carries OrangeGameInfo.OAuthProvider.
             byte[] reqBytes = p.MakeReqToastGuestLogin(OrangeGameInfo.ServiceDomain, LaunchingInfo.ClientId, OrangeGameInfo.OAuthProvider, OrangeGameInfo.ClientUdid);
 
-            OrangeLink link = new OrangeLink(reqBytes, encryptable: false, compressable: false);
+            OrangeLink link = new OrangeLink(reqBytes, false, false);
 
             // checking timeout
             float acc = 0f;
@@ -213,9 +213,9 @@ namespace CaldaNix.Internal
             string token = null;
 
             if (link.IsDone)
-                result = p.CheckAnsToastGuestLogin(link.Bytes, out memberNo, out nickname, out profile, out thumbnail, out token);
+                result = p.CheckAnsToastGuestLogin(link.Bytes, ref memberNo, ref nickname, ref profile, ref thumbnail, ref token);
             else
-                result = new OrangeResult(OrangeErrorCode.E_ORANGE_TIMEOUT);
+                result = new OrangeResult((int)ResultCode.RESULT_REQUEST_TIMEOUT);
 
             OnRequestLogin(handle, memberNo, nickname, profile, thumbnail, token, result);
         }
@@ -230,7 +230,7 @@ namespace CaldaNix.Internal
             AuthMessage p = new AuthMessage(handle, OrangeGameInfo.GameNo, PlayerInfo.MemberNo);
             byte[] reqBytes = p.MakeReqToastLogin(OrangeGameInfo.GameNo.ToString(), null, accessToken, OrangeGameInfo.ServiceDomain, LaunchingInfo.ClientId, OrangeGameInfo.OAuthProvider);
             
-            OrangeLink link = new OrangeLink(reqBytes, encryptable: false, compressable: false);
+            OrangeLink link = new OrangeLink(reqBytes, false, false);
 
             // checking timeout
             float acc = 0f;
@@ -249,9 +249,9 @@ namespace CaldaNix.Internal
             string token = null;
 
             if (link.IsDone)
-                result = p.CheckAnsToastLogin(link.Bytes, out memberNo, out nickname, out profile, out thumbnail, out token);
+                result = p.CheckAnsToastLogin(link.Bytes, ref memberNo, ref nickname, ref profile, ref thumbnail, ref token);
             else
-                result = new OrangeResult(OrangeErrorCode.E_ORANGE_TIMEOUT);
+                result = new OrangeResult((int)ResultCode.RESULT_REQUEST_TIMEOUT);
 
             OnRequestLogin(handle, memberNo, nickname, profile, thumbnail, token, result);
         }
@@ -263,7 +263,7 @@ namespace CaldaNix.Internal
             // a result, which goes to OnLogout.
             byte[] reqBytes = p.MakeReqToastLogout(OrangeGameInfo.ServiceDomain, LaunchingInfo.ClientId, OrangeGameInfo.Token);
 
-            OrangeLink link = new OrangeLink(reqBytes, encryptable: false, compressable: false);
+            OrangeLink link = new OrangeLink(reqBytes, false, false);
 
             // checking timeout
             float acc = 0f;
@@ -278,7 +278,7 @@ namespace CaldaNix.Internal
             if (link.IsDone)
                 result = p.CheckAnsToastLogout(link.Bytes);
             else
-                result = new OrangeResult(OrangeErrorCode.E_ORANGE_TIMEOUT);
+                result = new OrangeResult((int)ResultCode.RESULT_REQUEST_TIMEOUT);
 
             this.OnLogout(handle, result);
         }
@@ -302,15 +302,15 @@ namespace CaldaNix.Internal
 
             if (!www.isDone)
             {
-                result = new OrangeResult(OrangeErrorCode.E_ORANGE_TIMEOUT);
+                result = new OrangeResult((int)ResultCode.RESULT_REQUEST_TIMEOUT);
             }
             else
             {
                 // A transport error and a body with no usable access token both map to
-                // E_ORANGE_FAIL_AUTH_TOAST_GATEWAY.
+                // RESULT_AUTH_FAILURE_TOAST_AUTHENTICATION.
                 if (www.error != null)
                 {
-                    result = new OrangeResult(OrangeErrorCode.E_ORANGE_FAIL_AUTH_TOAST_GATEWAY);
+                    result = new OrangeResult((int)ResultCode.RESULT_AUTH_FAILURE_TOAST_AUTHENTICATION);
                 }
                 else
                 {
@@ -323,7 +323,7 @@ namespace CaldaNix.Internal
                         OrangeCoroutine.AddCoroutine(RequestToastLogin(handle, ticket));
                         yield break;
                     }
-                    result = new OrangeResult(OrangeErrorCode.E_ORANGE_FAIL_AUTH_TOAST_GATEWAY);
+                    result = new OrangeResult((int)ResultCode.RESULT_AUTH_FAILURE_TOAST_AUTHENTICATION);
                 }
             }
 
@@ -406,9 +406,9 @@ namespace CaldaNix.Internal
                 OrangeGameInfo.Token = token;
                 OrangeGameInfo.AuthTicket = OrangeGameInfo.MakeAuthTicket(token, LaunchingInfo.ClientId);
             }
-            else if (result.Code == OrangeErrorCode.E_ORANGE_GAMESERVER_AUTH_FAIL && result.DetailCode == 1310831)
+            else if (result.Code == (int)ResultCode.RESULT_SERVER_ERROR && result.DetailCode == 1310831)
             {
-                // The code logs detail code 1310831 under E_ORANGE_GAMESERVER_AUTH_FAIL as a
+                // The code logs detail code 1310831 under RESULT_SERVER_ERROR as a
                 // punished user. The failure still reaches the caller unchanged through OnLogin.
                 OrangeLog.Debug("Player is a punished user");
             }

@@ -1,6 +1,6 @@
 /*
- * Sends an encrypted heartbeat every HeartbeatInterval seconds while the player is logged in, as a
- * coroutine started by a successful login.
+ * Sends a heartbeat every HeartbeatInterval seconds while the player is logged in, as a coroutine
+ * started by a successful login. Each goes out as a push: written once, with no reply read.
  */
 using System.Collections;
 using UnityEngine;
@@ -37,7 +37,7 @@ namespace CaldaNix.Internal
 				HeartbeatMessage p = new HeartbeatMessage(TalvovikUtil.CreateTransactionId(), OrangeGameInfo.GameNo, PlayerInfo.MemberNo);
 				byte[] reqBytes = p.MakeReqHeartbeat((int)OrangeGameInfo.Platform, OrangeGameInfo.GameVersion, OrangeGameInfo.SdkVersion);
 
-				OrangeLink link = new OrangeLink(reqBytes, encryptable: true, compressable: false);
+				OrangeLink link = new OrangeLink(reqBytes, true, false);
 
 				acc = 0f;
 

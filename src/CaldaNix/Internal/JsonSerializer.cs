@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Talvovik.LitJson;
+using LitJson;
 
 namespace CaldaNix.Internal
 {

@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Talvovik;
-using CaldaNix.Internal.Util;
 using CaldaNix.Internal.Network;
-using CaldaNix.Internal.Model;
 using CaldaNix.Internal.Protocol;
 
 using UnityEngine;
@@ -32,45 +30,45 @@ namespace CaldaNix.Internal
 			OrangeResult result = null;
 			switch (lState) {
 			case LaunchingState.STATE_LAUNCHING_OK:
-				result = new OrangeResult(ResultCode.RESULT_OK, null);
+				result = new OrangeResult((int)ResultCode.RESULT_SUCCESS, null);
 				break;
 			case LaunchingState.STATE_LAUNCHING_GAMEINFO_FAIL:
-				result = new OrangeResult(ResultCode.RESULT_LAUNCHING_FAIL_BY_SERVER, LaunchingInfo.StateMessage);
+				result = new OrangeResult((int)ResultCode.RESULT_LAUNCHING_UNREGISTERED_GAME, LaunchingInfo.StateMessage);
 				break;
 			case LaunchingState.STATE_LAUNCHING_CLIENT_VERSION_FAIL:
-				result = new OrangeResult(ResultCode.RESULT_BLOCK_BY_VERSION, LaunchingInfo.StateMessage);
+				result = new OrangeResult((int)ResultCode.RESULT_LAUNCHING_REQUIRE_UPDATE, LaunchingInfo.StateMessage);
 				break;
 			case LaunchingState.STATE_LAUNCHING_CLIENT_LATEST_VERSION_EXIST:
-				result = new OrangeResult(ResultCode.RESULT_RECOMMEND_ON_VERSION, LaunchingInfo.StateMessage);
+				result = new OrangeResult((int)ResultCode.RESULT_LAUNCHING_RECOMMEND_UPDATE, LaunchingInfo.StateMessage);
 				break;
 			case LaunchingState.STATE_LAUNCHING_HANGAME_INSPECTION:
-				result = new OrangeResult(ResultCode.RESULT_LAUNCHING_FAIL_BY_INSPECTION_SERVER, LaunchingInfo.StateMessage);
+				result = new OrangeResult((int)ResultCode.RESULT_LAUNCHING_ALL_INSPECTION, LaunchingInfo.StateMessage);
 				break;
 			case LaunchingState.STATE_LAUNCHING_GAME_INSPECTION:
-				result = new OrangeResult(ResultCode.RESULT_LAUNCHING_FAIL_BY_INSPECTION, LaunchingInfo.StateMessage);
+				result = new OrangeResult((int)ResultCode.RESULT_LAUNCHING_GAME_INSPECTION, LaunchingInfo.StateMessage);
 				break;
 			case LaunchingState.STATE_LAUNCHING_PLATFORM_INSPECTION:
-				result = new OrangeResult(ResultCode.RESULT_LAUNCHING_FAIL_BY_PLATFORM, LaunchingInfo.StateMessage);
+				result = new OrangeResult((int)ResultCode.RESULT_LAUNCHING_PLATFORM_INSPECTION, LaunchingInfo.StateMessage);
 				break;
 			case LaunchingState.STATE_LAUNCHING_RESOURCE_UPDATE_FAIL:
-				result = new OrangeResult(ResultCode.RESULT_LAUNCHING_FAIL_BY_UPDATE, LaunchingInfo.StateMessage);
+				result = new OrangeResult((int)ResultCode.RESULT_LAUNCHING_FAILURE_RESOURCES_UPDATE, LaunchingInfo.StateMessage);
 				break;
 			case LaunchingState.STATE_LAUNCHING_BLOCKED_DEVICE:
-				result = new OrangeResult(ResultCode.RESULT_LAUNCHING_FAIL_BY_BLOCKED_DEVICE, LaunchingInfo.StateMessage);
+				result = new OrangeResult((int)ResultCode.RESULT_LAUNCHING_BLOCKED_DEVICE, LaunchingInfo.StateMessage);
 				break;
 			case LaunchingState.STATE_LAUNCHING_NOT_USABLE_DEVICE:
-				result = new OrangeResult(ResultCode.RESULT_LAUNCHING_FAIL_BY_NOT_AVAILABLE_DEVICE, LaunchingInfo.StateMessage);
+				result = new OrangeResult((int)ResultCode.RESULT_LAUNCHING_UNREGISTERED_DEVICE, LaunchingInfo.StateMessage);
 				break;
 			case LaunchingState.STATE_LAUNCHING_SERVICE_CLOSED:
-				result = new OrangeResult(ResultCode.RESULT_LAUNCHING_FAIL_BY_SERVICECLOSED, LaunchingInfo.StateMessage);
+				result = new OrangeResult((int)ResultCode.RESULT_LAUNCHING_CLOSED_SERVICE, LaunchingInfo.StateMessage);
 				break;
 			case LaunchingState.STATE_LAUNCHING_INTERNAL_ERROR:
-				result = new OrangeResult(ResultCode.RESULT_LAUNCHING_INTERNAL_ERROR, LaunchingInfo.StateMessage);
+				result = new OrangeResult((int)ResultCode.RESULT_LAUNCHING_INTERNAL_ERROR, LaunchingInfo.StateMessage);
 				break;
 			// Covers STATE_LAUNCHING_NON_STATE and numeric strings that parse but match no
 			// declared value, e.g. "5".
 			default:
-				result = new OrangeResult(ResultCode.RESULT_LAUNCHING_UNKNOWN_ERROR, "Unknown Launching Error");
+				result = new OrangeResult((int)ResultCode.RESULT_LAUNCHING_UNKNOWN_ERROR, "Unknown Launching Error");
 				break;
 			}
 			return result;
@@ -102,7 +100,7 @@ namespace CaldaNix.Internal
 			}
 
 			OrangeResult result = null;
-			// A timeout and a non-200 status both end in RESULT_LAUNCHING_NETWORK_ERROR.
+			// A timeout and a non-200 status both end in RESULT_LAUNCHING_FAILURE_LOAD_LAUNCHINGINFO.
 			if (link.IsDone && link.Error == null) {
 				string jsonData = null;
 				result = launching.CheckAnsLoadLaunchingInfo(link.Bytes, ref jsonData);
@@ -114,10 +112,10 @@ namespace CaldaNix.Internal
 					// A server errorCode turns a successful transfer into a failure.
 					// Convert.ToInt32 needs a numeric string, e.g. "1001" becomes 1001.
 					if (!string.IsNullOrEmpty (LaunchingInfo.Error))
-						result = new OrangeResult (ResultCode.RESULT_LAUNCHING_FAIL_NEED_VERIFICATION, LaunchingInfo.ErrorMessage, Convert.ToInt32(LaunchingInfo.Error));
+						result = new OrangeResult ((int)ResultCode.RESULT_SERVER_ERROR, LaunchingInfo.ErrorMessage, Convert.ToInt32(LaunchingInfo.Error));
 				}
 			} else {
-				result = new OrangeResult(ResultCode.RESULT_LAUNCHING_NETWORK_ERROR, null);
+				result = new OrangeResult((int)ResultCode.RESULT_LAUNCHING_FAILURE_LOAD_LAUNCHINGINFO, null);
 			}
 
 			OnLoadLaunchingInfo(handle, result);

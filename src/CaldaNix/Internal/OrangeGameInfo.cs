@@ -389,8 +389,8 @@ namespace CaldaNix.Internal
                     MarketCode = "KA";
                     StoreId = "AS";
                     break;
-                case MarketType.DRAMETOR:
-                    // DRAMETOR sets no store id, so any store id set by an earlier call stays in
+                case MarketType.HANGAME:
+                    // HANGAME sets no store id, so any store id set by an earlier call stays in
                     // place.
                     MarketCode = "KH";
                     break;

@@ -30,7 +30,7 @@ namespace CaldaNix.Internal
             if (String.IsNullOrEmpty(nickname))
             {
                 OrangeLog.Error("Failed to modify nickname.");
-                OnModifyNickname(handle, new OrangeResult((int)Talvovik.ErrorCode.HERROR_PARAMETERSET, "Invalid nickname.", (int)Talvovik.ModuleNo.PLAYER));
+                OnModifyNickname(handle, new OrangeResult((int)ResultCode.RESULT_INVALID_PARAMETER, "Invalid nickname.", (int)Talvovik.ModuleNo.PLAYER));
             }
             else
                 OrangeCoroutine.AddCoroutine(RequestModifyNickname(handle, nickname));
@@ -41,7 +41,7 @@ namespace CaldaNix.Internal
             if (String.IsNullOrEmpty(birthDate))
             {
                 OrangeLog.Error("Failed to modify birth date.");
-                OnModifyAge(handle, new OrangeResult((int)Talvovik.ErrorCode.HERROR_PARAMETERSET, "Invalid birth date.", (int)Talvovik.ModuleNo.PLAYER));
+                OnModifyAge(handle, new OrangeResult((int)ResultCode.RESULT_INVALID_PARAMETER, "Invalid birth date.", (int)Talvovik.ModuleNo.PLAYER));
             }
             else
             {
@@ -52,7 +52,7 @@ namespace CaldaNix.Internal
                 if(!Int32.TryParse(birthDate, out tmp) || birthDate.Length != 8)
                 {
                     OrangeLog.Warn("Birth date is not numeric type.");
-                    OnModifyAge(handle, new OrangeResult((int)Talvovik.ErrorCode.HERROR_PARAMETERSET, "Birth date is not numeric type.", (int)Talvovik.ModuleNo.PLAYER));
+                    OnModifyAge(handle, new OrangeResult((int)ResultCode.RESULT_INVALID_PARAMETER, "Birth date is not numeric type.", (int)Talvovik.ModuleNo.PLAYER));
                     return;
                 }
                 int year = Convert.ToInt32(birthDate.Substring(0, 4));
@@ -63,7 +63,7 @@ namespace CaldaNix.Internal
                 if(year < 1900 || month > 12 || day > 31)
                 {
                     OrangeLog.Warn("Birth date is invalid");
-                    OnModifyAge(handle, new OrangeResult((int)Talvovik.ErrorCode.HERROR_PARAMETERSET, "Birth date is invalid.", (int)Talvovik.ModuleNo.PLAYER));
+                    OnModifyAge(handle, new OrangeResult((int)ResultCode.RESULT_INVALID_PARAMETER, "Birth date is invalid.", (int)Talvovik.ModuleNo.PLAYER));
                     return;
                 }
                 // The original string is sent, not the parsed parts, so the server receives
@@ -82,7 +82,7 @@ namespace CaldaNix.Internal
             if(string.IsNullOrEmpty(message))
             {
                 OrangeLog.Error("Failed to modify status msg.");
-                OnModifyStatusMessage(handle, new OrangeResult((int)Talvovik.ErrorCode.HERROR_PARAMETERSET, "Invalid status message.", (int)Talvovik.ModuleNo.PLAYER));
+                OnModifyStatusMessage(handle, new OrangeResult((int)ResultCode.RESULT_INVALID_PARAMETER, "Invalid status message.", (int)Talvovik.ModuleNo.PLAYER));
             }
             else
                 OrangeCoroutine.AddCoroutine(RequestModifyStatusMessage(handle, message));
@@ -93,7 +93,7 @@ namespace CaldaNix.Internal
             if(photo == null)
             {
                 OrangeLog.Error("Failed to upload photo.");
-                OnUploadProfilePhoto(handle, new OrangeResult((int)Talvovik.ErrorCode.HERROR_PARAMETERSET, "Invalid photo data.", (int)Talvovik.ModuleNo.PLAYER));
+                OnUploadProfilePhoto(handle, new OrangeResult((int)ResultCode.RESULT_INVALID_PARAMETER, "Invalid photo data.", (int)Talvovik.ModuleNo.PLAYER));
             }
             else
                 OrangeCoroutine.AddCoroutine(RequestUploadProfilePhoto(handle, photo, type));
@@ -135,7 +135,7 @@ namespace CaldaNix.Internal
             else
             {
                 OrangeLog.Error(String.Format("Request timeout({0})", handle));
-                result = new OrangeResult((int)Talvovik.ErrorCode.HERROR_TIMEOUT, null, (int)Talvovik.ModuleNo.PLAYER);
+                result = new OrangeResult((int)ResultCode.RESULT_REQUEST_TIMEOUT, null, (int)Talvovik.ModuleNo.PLAYER);
             }
 
             OnModifyNickname(handle, result);
@@ -171,7 +171,7 @@ namespace CaldaNix.Internal
             else
             {
                 OrangeLog.Error(String.Format("Request timeout({0})", handle));
-                result = new OrangeResult((int)Talvovik.ErrorCode.HERROR_TIMEOUT, null, (int)Talvovik.ModuleNo.PLAYER);
+                result = new OrangeResult((int)ResultCode.RESULT_REQUEST_TIMEOUT, null, (int)Talvovik.ModuleNo.PLAYER);
             }
 
             OnModifyAge(handle, result);
@@ -204,7 +204,7 @@ namespace CaldaNix.Internal
             else
             {
                 OrangeLog.Error(String.Format("Request timeout({0})", handle));
-                result = new OrangeResult((int)Talvovik.ErrorCode.HERROR_TIMEOUT, null, (int)Talvovik.ModuleNo.PLAYER);
+                result = new OrangeResult((int)ResultCode.RESULT_REQUEST_TIMEOUT, null, (int)Talvovik.ModuleNo.PLAYER);
             }
 
             OnModifyGender(handle, result);
@@ -236,7 +236,7 @@ namespace CaldaNix.Internal
             else
             {
                 OrangeLog.Error(String.Format("Request timeout({0})", handle));
-                result = new OrangeResult((int)Talvovik.ErrorCode.HERROR_TIMEOUT, null, (int)Talvovik.ModuleNo.PLAYER);
+                result = new OrangeResult((int)ResultCode.RESULT_REQUEST_TIMEOUT, null, (int)Talvovik.ModuleNo.PLAYER);
             }
 
             OnModifyStatusMessage(handle, result);
@@ -249,7 +249,7 @@ namespace CaldaNix.Internal
             // check for photo server url
             if(string.IsNullOrEmpty(LaunchingInfo.PhotoServerURL))
             {
-                result = new OrangeResult((int)Talvovik.ErrorCode.HERROR_PHOTOSERVERURL, null, (int)Talvovik.ModuleNo.PLAYER);
+                result = new OrangeResult((int)ResultCode.RESULT_PLAYER_INVALID_PHOTOSERVER_URL, null, (int)Talvovik.ModuleNo.PLAYER);
                 OnUploadProfilePhoto(handle, result);
                 yield break;
             }
@@ -287,7 +287,7 @@ namespace CaldaNix.Internal
 
             if(www.isDone && string.IsNullOrEmpty(www.error))
             {
-                result = new OrangeResult((int)Talvovik.ErrorCode.HERROR_SUCCESS, null, (int)Talvovik.ModuleNo.PLAYER);
+                result = new OrangeResult((int)ResultCode.RESULT_SUCCESS, null, (int)Talvovik.ModuleNo.PLAYER);
 
                 // save urls
                 PlayerInfo.PhotoUrl = GetPhotoDownloadUri();
@@ -295,9 +295,9 @@ namespace CaldaNix.Internal
             }
             else
             {
-                // Any transfer error is reported to the caller as HERROR_TIMEOUT.
+                // Any transfer error is reported to the caller as RESULT_REQUEST_TIMEOUT.
                 OrangeLog.Error(String.Format("Request timeout({0})", handle));
-                result = new OrangeResult((int)Talvovik.ErrorCode.HERROR_TIMEOUT, null, (int)Talvovik.ModuleNo.PLAYER);
+                result = new OrangeResult((int)ResultCode.RESULT_REQUEST_TIMEOUT, null, (int)Talvovik.ModuleNo.PLAYER);
             }
             
             OnUploadProfilePhoto(handle, result);

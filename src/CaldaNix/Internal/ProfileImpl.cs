@@ -109,7 +109,7 @@ namespace CaldaNix.Internal
                 }
                 if(true == orangeLink.IsDone)
                 {
-                    result = message.CheckAnsLoadProfile(orangeLink.Bytes, out profileDic);
+                    result = message.CheckAnsLoadProfile(orangeLink.Bytes, ref profileDic);
                     if(true == result.IsSuccess())
                     {
                         OrangeLog.Debug("Load profile success. Iteration:" + i);
@@ -157,7 +157,7 @@ namespace CaldaNix.Internal
             DetailProfileInfo detailProfile = null;
             if(true == orangeLink.IsDone)
             {
-                result = message.CheckAnsLoadDetailProfile(orangeLink.Bytes, out detailProfile);
+                result = message.CheckAnsLoadDetailProfile(orangeLink.Bytes, ref detailProfile);
             }
             else
             {

@@ -20,7 +20,6 @@ using CaldaNix.Internal;
 using CaldaNix.Internal.Protocol;
 using CaldaNix.Internal.XDR;
 using CaldaNix.Internal.XDR.Translator;
-using CaldaNix.Internal.Log;
 namespace CaldaNix.Internal.Protocol
 {
     /// <summary>
@@ -833,13 +832,13 @@ namespace CaldaNix.Internal.Protocol
             // a request sent with id 7 and a reply carrying 8 returns the not-matching failure.
             if (TransactionId != ans.transactionId)            
             {
-                return new OrangeResult((int)OrangeResult.ResultCode.ORANGE_MESSAGE_TRANSACTIONID_NOT_MATCHING_FAILED);
+                return new OrangeResult((int)ResultCode.RESULT_NOT_EQUAL_TRANSACTION_ID);
             }
 
             // response is assigned only after the ids match; on a mismatch the caller's string is
             // left as it was.
             response = ans.ansInfo;
-            return new OrangeResult((int)OrangeResult.ResultCode.SUCCESS);
+            return new OrangeResult((int)ResultCode.RESULT_SUCCESS);
         }
 
 #endregion Method
@@ -986,7 +985,7 @@ namespace CaldaNix.Internal.Protocol
                 OrangeLog.Debug(string.Format("The transaction ID is different. Req ID :{0}, Ans ID :{1}",
                     TransactionId, ans.transactionId));
 
-                return new OrangeResult((int)OrangeResult.ResultCode.ORANGE_MESSAGE_TRANSACTIONID_NOT_MATCHING_FAILED);                
+                return new OrangeResult((int)ResultCode.RESULT_NOT_EQUAL_TRANSACTION_ID);                
             }
 
             // Any status other than zero counts as a server failure.
@@ -995,10 +994,10 @@ namespace CaldaNix.Internal.Protocol
                 OrangeLog.Debug(string.Format("Server response failure. Server error code : {0}", ans.status));
                 // The server's own status code is passed into the result so the caller can see why
                 // the server refused.
-                return new OrangeResult((int)OrangeResult.ResultCode.ORANGE_MESSAGE_SERVER_RESPONSE_FAILED, null, ans.status);
+                return new OrangeResult((int)ResultCode.RESULT_SERVER_ERROR, null, ans.status);
             }
 
-            return new OrangeResult((int)OrangeResult.ResultCode.SUCCESS);
+            return new OrangeResult((int)ResultCode.RESULT_SUCCESS);
         }
 
         /// <summary>

@@ -8,6 +8,7 @@
 //  ------------------------------------------------------------------------------
 
 using CaldaNix.Internal.XDR;
+using Translator = CaldaNix.Internal.XDR.Translator;
 
 namespace CaldaNix.Internal.Protocol
 {
