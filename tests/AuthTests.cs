@@ -36,10 +36,11 @@ public class AuthTests
     }
 
     [Fact]
-    public void Facebook_login_goes_through_the_gateway()
+    public void Facebook_login_with_an_access_token_goes_through_the_gateway()
     {
         OrangeImpl orange = Host.Launched();
-        OrangeResult result = Host.Login(orange, LoginType.FACEBOOK, new Dictionary<string, string> { { "accessToken", "facebook-user-token" } });
+        var datas = new Dictionary<string, string> { { "accessToken", "facebook-user-token" } };
+        OrangeResult result = Host.Run(callback => orange.GetComponent<IAuth>().LoginWithAccessToken(LoginType.FACEBOOK, datas, callback));
         Assert.True(result.IsSuccess());
         Assert.Equal("facebook", orange.LoggedInType);
         Assert.Equal("facebook:facebook-user-token", Host.Member(orange.MemberNo).SocialAccount);

@@ -77,8 +77,9 @@ namespace OrangeServer
                     }
                 }
             }
-            catch (Exception e) when (e is IOException || e is XDRException)
+            catch (Exception e)
             {
+                // A broken request ends its connection only.
                 Console.WriteLine("Game server connection ended: " + e.Message);
             }
         }
