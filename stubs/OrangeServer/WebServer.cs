@@ -2,7 +2,6 @@
  * Part of the stand-in for the platform's servers (see Program.cs): the login gateway and the
  * photo server on plain HTTP, and the ticket renewal server on HTTPS.
  */
-using System;
 using System.IO;
 using System.Linq;
 using System.Net;
