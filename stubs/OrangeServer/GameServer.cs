@@ -314,7 +314,7 @@ namespace OrangeServer
         /// <summary>
         /// The address of the member's photo on the photo server, null without one.
         /// </summary>
-        public static string PhotoUrl(Member member, bool thumbnail)
+        private static string PhotoUrl(Member member, bool thumbnail)
         {
             if (member.Photo == null)
                 return null;
