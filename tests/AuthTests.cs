@@ -95,7 +95,7 @@ public class AuthTests
     }
 
     [Fact]
-    public void A_punished_member_is_refused()
+    public void A_punished_member_or_an_unknown_launcher_token_is_refused()
     {
         OrangeImpl orange = Host.Launched();
         OrangeResult result = Host.Login(orange, LoginType.HANGAME, Host.Launcher("launcher-token-700002"));
@@ -103,5 +103,16 @@ public class AuthTests
         Assert.Equal(1310831, result.DetailCode);
         Assert.False(orange.IsLoggedIn);
         Assert.Equal("", orange.GameInfoString);
+
+        int members;
+        lock (Host.Server)
+            members = Host.Server.Members.Count;
+        OrangeResult unknown = Host.Login(orange, LoginType.HANGAME, Host.Launcher("nope"));
+        Assert.Equal(4, unknown.Code);
+        Assert.Equal(1, unknown.DetailCode);
+        Assert.False(orange.IsLoggedIn);
+        Assert.Equal("", orange.GameInfoString);
+        lock (Host.Server)
+            Assert.Equal(members, Host.Server.Members.Count);
     }
 }

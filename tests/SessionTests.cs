@@ -27,5 +27,8 @@ public class SessionTests
         Assert.Equal("toast^" + Host.TOAST_CLIENT_ID + "^" + pairs["P4"], orange.Ticket);
         lock (Host.Server)
             Assert.Equal(700001, Host.Server.Sessions[pairs["P4"]].MemberNo);
+        // The renewed token logs the member in again.
+        Assert.True(Host.Login(Host.Launched(), LoginType.HANGAME, Host.Launcher(pairs["P4"])).IsSuccess());
+        Assert.Equal(700001, orange.MemberNo);
     }
 }

@@ -52,6 +52,10 @@ namespace OrangeServer
         public string ClientUuid;
         public string SocialAccount;
         public string LauncherToken;
+        /// <summary>
+        /// The access tokens that the ticket renewal server handed out for the member.
+        /// </summary>
+        public List<string> RenewedTokens = new List<string>();
         public bool Punished;
         public List<Punishment> Punishments = new List<Punishment>();
         public byte[] Photo;

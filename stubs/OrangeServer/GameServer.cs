@@ -184,16 +184,18 @@ namespace OrangeServer
                     string token = req.oAuthData.token;
                     string account;
                     Member member;
-                    // A token of the login gateway stands for a social account; any other is a
-                    // web launcher's access token.
+                    // A token of the login gateway stands for a social account; any other must be
+                    // the web launcher's or the ticket renewal server's access token of a member
+                    // of the game, else the login is refused.
                     if (data.SocialTokens.TryGetValue(token, out account))
                         member = data.FindOrAddMember(req.gameNo, m => m.GameNo == req.gameNo && m.SocialAccount == account, m => m.SocialAccount = account);
                     else
-                        member = data.FindOrAddMember(req.gameNo, m => m.LauncherToken == token, m => m.LauncherToken = token);
+                        member = data.Members.FirstOrDefault(m => m.GameNo == req.gameNo && (m.LauncherToken == token || m.RenewedTokens.Contains(token)));
 
                     AnsToastLoginByOAuth ans = new AnsToastLoginByOAuth();
-                    ans.header = Header(req.header, member.Punished ? STATUS_PUNISHED : 0);
-                    if (!member.Punished)
+                    int status = member == null ? STATUS_REFUSED : member.Punished ? STATUS_PUNISHED : 0;
+                    ans.header = Header(req.header, status);
+                    if (status == 0)
                     {
                         ans.token = data.StartSession(member);
                         ans.oAuthAccessToken = token;

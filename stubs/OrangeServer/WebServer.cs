@@ -103,7 +103,8 @@ namespace OrangeServer
 
         /// <summary>
         /// Gives a fresh access token and web identifier for a token that the server knows for
-        /// the member; the new token is a session token from then on.
+        /// the member; the new token is a session token from then on, and logs the member in as
+        /// the launcher's token does.
         /// </summary>
         private async Task<IResult> RenewTicket(HttpRequest request)
         {
@@ -119,7 +120,9 @@ namespace OrangeServer
                     (member.LauncherToken != accessToken && !(data.Sessions.TryGetValue(accessToken, out holder) && holder == member)))
                     return Results.Unauthorized();
 
-                return Results.Json(new { accesstoken = data.StartSession(member), webidentifier = Data.NewToken() });
+                string token = data.StartSession(member);
+                member.RenewedTokens.Add(token);
+                return Results.Json(new { accesstoken = token, webidentifier = Data.NewToken() });
             }
         }
     }
