@@ -76,19 +76,24 @@ public class AuthTests
     public void A_second_login_while_one_is_waiting_is_refused()
     {
         OrangeImpl orange = Host.Launched();
-        OrangeResult first = null, second = null;
-        orange.GetComponent<IAuth>().Login(LoginType.GUEST, null, r => first = r);
+        Dictionary<string, string> datas = Host.Launcher("launcher-token-700001");
+        OrangeResult first = null, second = null, third = null;
+        orange.GetComponent<IAuth>().Login(LoginType.HANGAME, datas, r => first = r);
         orange.GetComponent<IAuth>().Login(LoginType.GUEST, null, r => second = r);
+        orange.GetComponent<IAuth>().Login(LoginType.GUEST, null, r => third = r);
         Assert.Equal(7, second.Code);
+        Assert.Equal(7, third.Code);
         Host.Frames(() => first != null);
         Assert.True(first.IsSuccess());
+        Assert.Equal(datas["gameInfoString"], orange.GameInfoString);
     }
 
     [Fact]
-    public void Social_login_fails_without_an_access_token_or_on_the_gateways_refusal()
+    public void Social_login_fails_without_its_datas_or_on_the_gateways_refusal()
     {
         OrangeImpl orange = Host.Launched();
         Assert.Equal(3, Host.Login(orange, LoginType.FACEBOOK, new Dictionary<string, string>()).Code);
+        Assert.Equal(3, Host.Login(orange, LoginType.HANGAME, new Dictionary<string, string> { { "accessToken", "launcher-token-700001" } }).Code);
         OrangeResult refused = Host.Login(orange, LoginType.FACEBOOK, new Dictionary<string, string> { { "accessToken", "" } });
         Assert.Equal(10, refused.Code);
         Assert.False(orange.IsLoggedIn);

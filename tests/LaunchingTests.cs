@@ -1,4 +1,10 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
 using CaldaNix;
+using CaldaNix.Internal.Network;
 using Talvovik;
 using Xunit;
 
@@ -18,6 +24,38 @@ public class LaunchingTests
         Assert.False(new OrangeImpl().Init(0, "CALDANIX", "1.0.0", MarketType.GOOGLE, ServiceZone.ALPHA_KR, Platform.Standalone));
         Assert.False(new OrangeImpl().Init(Host.GAME, "", "1.0.0", MarketType.GOOGLE, ServiceZone.ALPHA_KR, Platform.Standalone));
         Assert.Null(new OrangeImpl().GetComponent<IAuth>());
+    }
+
+    [Fact]
+    public void The_connection_waits_for_a_slow_server_and_fails_quietly_on_an_unreachable_one()
+    {
+        Connector.Instance.Init(new Uri("https://alpha.lh.example:1/lh"));
+        Connector.Instance.Connect();
+        Assert.False(Connector.Instance.IsValidConnection);
+
+        // This server answers five seconds after it accepts, so the watchdog at four seconds must
+        // not connect again.
+        TcpListener slow = new TcpListener(IPAddress.Loopback, 0);
+        slow.Start();
+        int connections = 0;
+        new Thread(() =>
+        {
+            while (true)
+            {
+                TcpClient client = slow.AcceptTcpClient();
+                Interlocked.Increment(ref connections);
+                new Thread(() =>
+                {
+                    Thread.Sleep(5000);
+                    NetworkStream game = new TcpClient("127.0.0.1", OrangeServer.Program.GAME_PORT).GetStream();
+                    Task.WhenAny(client.GetStream().CopyToAsync(game), game.CopyToAsync(client.GetStream())).Wait();
+                }) { IsBackground = true }.Start();
+            }
+        }) { IsBackground = true }.Start();
+        OrangeLink.Init("https://alpha.lh.example:" + ((IPEndPoint)slow.LocalEndpoint).Port + "/lh");
+        Thread.Sleep(6500);
+        Assert.True(Connector.Instance.IsValidConnection);
+        Assert.Equal(1, connections);
     }
 
     [Fact]
@@ -67,5 +105,10 @@ public class LaunchingTests
         Assert.Equal(4, result.Code);
         Assert.Equal(1001, result.DetailCode);
         Assert.Equal("The client must be verified.", result.Message);
+
+        // A reply without a state field maps to the unknown error.
+        CaldaNix.Internal.LaunchingInfo.SetLaunchingInfos("{}");
+        Assert.False(orange.GetComponent<ILaunching>().CheckLaunchingState(out result));
+        Assert.Equal(112, result.Code);
     }
 }

@@ -49,8 +49,9 @@ public class ProfileTests
     [Fact]
     public void LoadDetailProfile_returns_the_members_punishments()
     {
+        IProfile profile = Host.Init().GetComponent<IProfile>();
         DetailProfileInfo detail = null;
-        OrangeResult result = Host.Run(callback => Host.Init().GetComponent<IProfile>().LoadDetailProfile(700001, (r, d) => { detail = d; callback(r); }));
+        OrangeResult result = Host.Run(callback => profile.LoadDetailProfile(700001, (r, d) => { detail = d; callback(r); }));
         Assert.True(result.IsSuccess());
         Assert.Equal("Launcher", detail.profile.Nickname);
         Assert.Equal(GenderType.FEMALE, detail.Gender);
@@ -60,6 +61,18 @@ public class ProfileTests
         Assert.Equal(2, detail.punishmentInfoList[0].Count);
         Assert.Equal("20271231", detail.punishmentInfoList[0].ValidDate);
         Assert.Equal(PunishmentReasonType.PHOTO, detail.punishmentInfoList[1].Reason);
+
+        // A request made while another is on its way waits for it, and each gets its own reply.
+        var nicknames = new List<string>();
+        for (int i = 0; i < 10; i++)
+        {
+            profile.LoadDetailProfile(700001 + i % 2, (r, d) => nicknames.Add(r.IsSuccess() ? d.profile.Nickname : null));
+            UnityEngine.Engine.Frame(0f);
+            System.Threading.Thread.Sleep(20);
+        }
+        Host.Frames(() => nicknames.Count == 10);
+        Assert.Equal(5, nicknames.Count(n => n == "Launcher"));
+        Assert.Equal(5, nicknames.Count(n => n == "Punished"));
     }
 
     [Fact]
@@ -73,5 +86,9 @@ public class ProfileTests
         OrangeResult result = Host.Run(callback => orange.GetComponent<IProfile>().DownloadProfilePhoto(url, (r, t) => { texture = t; callback(r); }));
         Assert.True(result.IsSuccess());
         Assert.Equal(photo, texture.GetRawTextureData());
+
+        // Member 700002 has no photo, so its download fails.
+        string missing = url.Replace(orange.MemberNo.ToString(), "700002");
+        Assert.Equal(1, Host.Run(callback => orange.GetComponent<IProfile>().DownloadProfilePhoto(missing, (r, t) => callback(r))).Code);
     }
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Text;
 using CaldaNix;
 using CaldaNix.Internal.Network;
+using CaldaNix.Internal.Protocol;
 using Xunit;
 
 public class RuleTests
@@ -47,6 +48,17 @@ public class RuleTests
         Assert.Contains("warn at warn", text);
         Assert.DoesNotContain("warn at none", text);
         Assert.Contains("error at none", text);
+    }
+
+    [Fact]
+    public void A_request_is_serialized_to_the_bytes_written_and_no_more()
+    {
+        byte[] bytes = new AuthMessage(1, Host.GAME, 0).MakeReqToastLogout("TOASTGAME", Host.TOAST_CLIENT_ID, "token");
+        MemoryStream stream = new MemoryStream(bytes);
+        ReqToastLogout request = new ReqToastLogout();
+        request.Load(new BinaryReader(stream));
+        Assert.Equal("token", request.token);
+        Assert.Equal(bytes.Length, stream.Position);
     }
 
     [Fact]

@@ -21,7 +21,8 @@ namespace CaldaNix.Internal
     {
         /// <summary>
         /// Guards against overlapping logins: a login entry sets STATE_WAIT before starting its
-        /// request, and OnLogin sets STATE_COMPLETED whatever the outcome.
+        /// request, and OnLogin sets STATE_COMPLETED whatever the outcome, except for a refused
+        /// duplicate call, which leaves the pending login waiting.
         /// </summary>
         private enum ProcessStatus
         {
@@ -118,11 +119,17 @@ namespace CaldaNix.Internal
                     appSecret = LaunchingInfo.HGAppSecret;
 
                     // Standalone Hangame skips the gateway and sends the given token straight to
-                    // the server login. datas must then also hold gameInfoString, or the indexer
-                    // throws KeyNotFoundException.
+                    // the server login. datas must then also hold gameInfoString, or the login
+                    // fails with RESULT_INVALID_PARAMETER.
                     if (OrangeGameInfo.Platform == Platform.Standalone)
                     {
-                        OrangeGameInfo.GameInfoString = datas["gameInfoString"];
+                        String gameInfoString;
+                        if (!datas.TryGetValue("gameInfoString", out gameInfoString))
+                        {
+                            this.OnLogin(hHandle, new OrangeResult((int)ResultCode.RESULT_INVALID_PARAMETER));
+                            return;
+                        }
+                        OrangeGameInfo.GameInfoString = gameInfoString;
                         OrangeCoroutine.AddCoroutine(RequestToastLogin(hHandle, accessToken));
                         return;
                     }
@@ -336,7 +343,9 @@ namespace CaldaNix.Internal
         /// </summary>
         private void OnLogin(long handle, OrangeResult result)
         {
-            loginState = ProcessStatus.STATE_COMPLETED;
+            bool duplicated = result.Code == (int)ResultCode.RESULT_DUPLICATED_REQUEST;
+            if (!duplicated)
+                loginState = ProcessStatus.STATE_COMPLETED;
 
             if (result.IsSuccess())
             {
@@ -352,7 +361,7 @@ namespace CaldaNix.Internal
                 OrangeGameInfo.LoggedInType = OrangeGameInfo.LoginType.ToString().ToLower();
             }
             //Log out 및 로그인 실패 시 GameInfoString 값 초기화
-            else
+            else if (!duplicated)
             {
                 OrangeGameInfo.GameInfoString = "";
             }

@@ -20,12 +20,14 @@ namespace CaldaNix.Internal
 		}
 
 		/// <summary>
-		/// Enum.Parse accepts numeric strings, so "8" becomes STATE_LAUNCHING_GAME_INSPECTION. An
-		/// empty State, as when the reply had no state field, makes Enum.Parse throw.
+		/// Enum.TryParse accepts numeric strings, so "8" becomes STATE_LAUNCHING_GAME_INSPECTION. An
+		/// empty State, as when the reply had no state field, counts as STATE_LAUNCHING_NON_STATE.
 		/// </summary>
 		protected internal OrangeResult GetLaunchingStateResult()
 		{
-			LaunchingState lState = (LaunchingState)Enum.Parse(typeof(LaunchingState), LaunchingInfo.State);
+			LaunchingState lState;
+			if (!Enum.TryParse(LaunchingInfo.State, out lState))
+				lState = LaunchingState.STATE_LAUNCHING_NON_STATE;
 
 			OrangeResult result = null;
 			switch (lState) {

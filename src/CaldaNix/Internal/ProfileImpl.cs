@@ -13,8 +13,8 @@ namespace CaldaNix.Internal
 {
     /// <summary>
     /// Runs each request as a coroutine and reports through the callback registered under its
-    /// handle. Every path ends in one On* call, with result code 0 for success, 1 for a timeout and
-    /// 3 for an invalid argument.
+    /// handle. Every path ends in one On* call, with result code 0 for success, 1 for a timeout or a
+    /// failed photo transfer and 3 for an invalid argument.
     /// </summary>
     public class ProfileImpl
     {
@@ -184,7 +184,7 @@ namespace CaldaNix.Internal
             OrangeResult result = null;
             Texture2D photo = null;
 
-            if(true == www.isDone)
+            if(true == www.isDone && string.IsNullOrEmpty(www.error))
             {
                 result = new OrangeResult(0);
                 photo = www.texture;

@@ -100,14 +100,14 @@ namespace CaldaNix.Internal
 
 			for (int i = 0; i < 8; i++)
 			{
-				msb |= guidBuf[i];
 				msb <<= 8;
+				msb |= guidBuf[i];
 			}
 
 			for (int i = 8; i < 16; i++)
 			{
-				lsb |= guidBuf[i];
 				lsb <<= 8;
+				lsb |= guidBuf[i];
 			}
 
 			result ^= msb;

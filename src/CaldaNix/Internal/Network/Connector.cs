@@ -67,10 +67,10 @@ namespace CaldaNix.Internal.Network
 
 		public void Connect()
 		{
-			// The TcpClient constructor connects synchronously and sits outside the try, so
-			// connect failures reach the caller.
-			client = new TcpClient(uri.Host, uri.Port);
+			// The TcpClient constructor connects synchronously. A failed connect leaves
+			// IsValidConnection false, as a failed handshake does.
 			try {
+				client = new TcpClient(uri.Host, uri.Port);
 				OrangeGameInfo.LocalIpAddress = ((IPEndPoint)client.Client.LocalEndPoint).Address.ToString ();
 				// A scheme other than http or https leaves IsValidConnection false and stream
 				// unset.

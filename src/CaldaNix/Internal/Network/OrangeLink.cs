@@ -53,12 +53,14 @@ namespace CaldaNix.Internal.Network
 
 		/// <summary>
 		/// Queues three pool tasks. One connects; the other two poll every 100 ms and call
-		/// Reconnect if the connection is still not valid after 4000 ms and after 8000 ms.
+		/// Reconnect if the connection is still not valid after 4000 ms and after 8000 ms. They
+		/// connect under a lock on the Connector, so a watchdog waits for a slow connect to end.
 		/// </summary>
 		private static void Connect()
 		{
 			ThreadPool.QueueUserWorkItem( target => {
-				Connector.Instance.Connect();
+				lock (Connector.Instance)
+					Connector.Instance.Connect();
 				if(Connector.Instance.IsValidConnection) { 
 					isInit = true;
 				}
@@ -74,7 +76,9 @@ namespace CaldaNix.Internal.Network
 						return;
 					}
 				}
-				Connector.Instance.Reconnect();
+				lock (Connector.Instance)
+					if(!Connector.Instance.IsValidConnection)
+						Connector.Instance.Reconnect();
 			} );
 			
 			ThreadPool.QueueUserWorkItem( target => {
@@ -87,7 +91,9 @@ namespace CaldaNix.Internal.Network
 						return;
 					}
 				}
-				Connector.Instance.Reconnect();
+				lock (Connector.Instance)
+					if(!Connector.Instance.IsValidConnection)
+						Connector.Instance.Reconnect();
 			} );
 		}
 		

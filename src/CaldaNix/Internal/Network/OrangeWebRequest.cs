@@ -34,8 +34,6 @@ namespace CaldaNix.Internal.Network
 
         public OrangeWebRequest(String method, Uri uri)
         {
-            resetEvent.Set();
-
             this.response = new OrangeWebResponse();
 
             this.method = method.ToUpper();

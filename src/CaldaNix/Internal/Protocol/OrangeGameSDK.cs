@@ -1002,7 +1002,7 @@ namespace CaldaNix.Internal.Protocol
 
         /// <summary>
         /// Lets the message write itself, including its id when it isn't a sub-message, and returns
-        /// the memory stream's buffer as the serialized bytes.
+        /// the bytes written as the serialized bytes.
         /// </summary>
         protected byte[] Serialize(IMessage req)
         {
@@ -1010,7 +1010,7 @@ namespace CaldaNix.Internal.Protocol
             BinaryWriter writer = new BinaryWriter(writeStream);
             req.Save(writer);
 
-            return writeStream.GetBuffer();
+            return writeStream.ToArray();
         }
 
         /// <summary>
