@@ -4,6 +4,7 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using CaldaNix;
+using CaldaNix.Internal;
 using CaldaNix.Internal.Network;
 using Talvovik;
 using Xunit;
@@ -107,7 +108,7 @@ public class LaunchingTests
         Assert.Equal("The client must be verified.", result.Message);
 
         // A reply without a state field maps to the unknown error.
-        CaldaNix.Internal.LaunchingInfo.SetLaunchingInfos("{}");
+        LaunchingInfo.SetLaunchingInfos("{}");
         Assert.False(orange.GetComponent<ILaunching>().CheckLaunchingState(out result));
         Assert.Equal(112, result.Code);
     }

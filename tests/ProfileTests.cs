@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using CaldaNix;
 using Talvovik;
 using Xunit;
@@ -68,7 +69,7 @@ public class ProfileTests
         {
             profile.LoadDetailProfile(700001 + i % 2, (r, d) => nicknames.Add(r.IsSuccess() ? d.profile.Nickname : null));
             UnityEngine.Engine.Frame(0f);
-            System.Threading.Thread.Sleep(20);
+            Thread.Sleep(20);
         }
         Host.Frames(() => nicknames.Count == 10);
         Assert.Equal(5, nicknames.Count(n => n == "Launcher"));
