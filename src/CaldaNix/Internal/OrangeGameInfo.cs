@@ -63,10 +63,10 @@ namespace CaldaNix.Internal
         /// <summary>
         /// Login state lives in static fields, not on the singleton instance.
         /// </summary>
-        private static bool _flag_OrangeGameInfo_IsLoggedIn = false;
+        private static bool isLoggedIn = false;
         public static bool IsLoggedIn {
-            get{ return _flag_OrangeGameInfo_IsLoggedIn; }
-            set{ _flag_OrangeGameInfo_IsLoggedIn = value; }
+            get{ return isLoggedIn; }
+            set{ isLoggedIn = value; }
         }
         #endregion
 
@@ -153,14 +153,14 @@ namespace CaldaNix.Internal
         }
 
         // Login Type (drametor, toast, guest)
-        private static string _flag_OrangeGameInfo_LoggedInType = null;
+        private static string loggedInType = null;
         /// <summary>
         /// Holds one of the VAL_STR_* login type strings, or null before login.
         /// </summary>
         public static string LoggedInType
         {
-            get { return _flag_OrangeGameInfo_LoggedInType;  }
-            set { _flag_OrangeGameInfo_LoggedInType = value; }
+            get { return loggedInType;  }
+            set { loggedInType = value; }
         }
 
         // TOKEN OR NPSSGUID (for AUTO LOGIN)
@@ -210,13 +210,13 @@ namespace CaldaNix.Internal
         }
 
         // CLIENT UDID
-        private string clientUuid = "abcdefghij0123456789";
+        private string clientUdid = "abcdefghij0123456789";
         public static string ClientUdid {
             get {
-                return Instance.clientUuid;
+                return Instance.clientUdid;
             }
             set {
-                Instance.clientUuid = value;
+                Instance.clientUdid = value;
             }
         }
 
