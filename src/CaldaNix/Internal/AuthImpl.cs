@@ -440,7 +440,7 @@ namespace CaldaNix.Internal
             if (beginIndex != -1 && endIndex != -1)
             {
                 var info = JsonSerializer.DeserializeJSONToastAuthInfo(authData.Substring(beginIndex, endIndex - beginIndex + 1));
-                info.TryGetValue("accessToken", out ticket);
+                info.TryGetValue(JsonSerializer.LOGIN_KEY_TOAST_ACCESS_TOKEN, out ticket);
             }
 
             return ticket;

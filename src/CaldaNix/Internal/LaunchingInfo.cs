@@ -30,9 +30,8 @@ namespace CaldaNix.Internal
 		
 		public static bool IsLoginable
 		{
-			// The literal matches LNCINFO_KEY_LOGINABLE. A missing key yields "", so the result is
-			// false.
-			get { return GetLaunchingInfoByKey("loginable").ToUpper() == "Y"; }
+			// A missing key yields "", so the result is false.
+			get { return GetLaunchingInfoByKey(JsonSerializer.LNCINFO_KEY_LOGINABLE).ToUpper() == "Y"; }
 		}
 		public static string State
 		{

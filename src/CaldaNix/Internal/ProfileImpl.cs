@@ -34,7 +34,7 @@ namespace CaldaNix.Internal
             {
                 OrangeLog.Error("Failed to load profile.");
 
-                OnLoadProfile(handle, null, new OrangeResult(3, "Invalid member number list."));
+                OnLoadProfile(handle, null, new OrangeResult((int)ResultCode.RESULT_INVALID_PARAMETER, "Invalid member number list."));
                 return;
             }
 
@@ -58,7 +58,7 @@ namespace CaldaNix.Internal
             {
                 OrangeLog.Error("Failed to download photo.");
 
-                OnDownloadProfilePhoto(handle, null, new OrangeResult(3, "Invalid photo URL."));
+                OnDownloadProfilePhoto(handle, null, new OrangeResult((int)ResultCode.RESULT_INVALID_PARAMETER, "Invalid photo URL."));
                 return;
             }
 
@@ -80,7 +80,7 @@ namespace CaldaNix.Internal
             }
 
             Dictionary<long, ProfileInfo> profileDic = null;
-            OrangeResult result = new OrangeResult(0);
+            OrangeResult result = new OrangeResult((int)ResultCode.RESULT_SUCCESS);
 
             for(int i = 0; i < iteration; ++i)
             {
@@ -126,7 +126,7 @@ namespace CaldaNix.Internal
                 {
                     OrangeLog.Error(string.Format("Request timeout({0})", handle));
 
-                    result = new OrangeResult(1);
+                    result = new OrangeResult((int)ResultCode.RESULT_REQUEST_TIMEOUT);
                     profileDic = null;
                     break;
                 }
@@ -163,7 +163,7 @@ namespace CaldaNix.Internal
             {
                 OrangeLog.Error(string.Format("Request timeout({0})", handle));
 
-                result = new OrangeResult(1);
+                result = new OrangeResult((int)ResultCode.RESULT_REQUEST_TIMEOUT);
             }
 
             OnLoadDetailProfile(handle, detailProfile, result);
@@ -186,14 +186,14 @@ namespace CaldaNix.Internal
 
             if(true == www.isDone && string.IsNullOrEmpty(www.error))
             {
-                result = new OrangeResult(0);
+                result = new OrangeResult((int)ResultCode.RESULT_SUCCESS);
                 photo = www.texture;
             }
             else
             {
                 OrangeLog.Error(string.Format("Request timeout({0})", handle));
 
-                result = new OrangeResult(1);
+                result = new OrangeResult((int)ResultCode.RESULT_REQUEST_TIMEOUT);
             }
 
             OnDownloadProfilePhoto(handle, photo, result);

@@ -90,8 +90,8 @@ namespace CaldaNix.Internal
                     
                     // response is json
                     var data = JsonSerializer.DeserializeTicketRenewalData(w.text);
-                    accessToken = data["accessToken"];
-                    webIdentifier = data["webTicket"];
+                    accessToken = data[JsonSerializer.LOGIN_KEY_TOAST_ACCESS_TOKEN];
+                    webIdentifier = data[JsonSerializer.LOGIN_KEY_HG_WEB_TICKET];
                     
                     // Writing back into dataDic lets the rebuilt string keep the other pairs
                     // unchanged while carrying the new P4 and P8.

@@ -61,7 +61,7 @@ namespace CaldaNix.Internal.Network
 			IsValidConnection = false;
 			//http://docs.unity3d.com/Documentation/ScriptReference/Security.PrefetchSocketPolicy.html
 			if (UnityEngine.Application.isWebPlayer) {
-				SetPolicyServerPort(10843);
+				SetPolicyServerPort(OrangeGameInfo.POLICY_SERVER_PORT);
 			}
 		}
 

@@ -74,14 +74,14 @@ namespace CaldaNix.Internal.Protocol
 					// leaves that property unset.
 					reservedParsingResult = JsonSerializer.DeserializeJSONImageURL(pair.Value.reserved);
 												
-					if (reservedParsingResult.ContainsKey("photoURL"))
+					if (reservedParsingResult.ContainsKey(JsonSerializer.IMAGE_URL_KEY_PHOTO))
 					{
-						profileInfo.PhotoURL = reservedParsingResult["photoURL"];
+						profileInfo.PhotoURL = reservedParsingResult[JsonSerializer.IMAGE_URL_KEY_PHOTO];
 					}
 	
-					if (reservedParsingResult.ContainsKey("thumbnailURL"))
+					if (reservedParsingResult.ContainsKey(JsonSerializer.IMAGE_URL_KEY_THUMBNAIL))
 					{
-						profileInfo.ThumbnailURL = reservedParsingResult["thumbnailURL"];
+						profileInfo.ThumbnailURL = reservedParsingResult[JsonSerializer.IMAGE_URL_KEY_THUMBNAIL];
 					}
 					
 					profileDic.Add(pair.Key, profileInfo);
@@ -126,14 +126,14 @@ namespace CaldaNix.Internal.Protocol
 								
 				reservedParsingResult = JsonSerializer.DeserializeJSONImageURL(ansLoadProfileDetail.profile.reserved);
 
-				if (reservedParsingResult.ContainsKey("photoURL"))
+				if (reservedParsingResult.ContainsKey(JsonSerializer.IMAGE_URL_KEY_PHOTO))
 				{
-					detailProfile.profile.PhotoURL = reservedParsingResult["photoURL"];
+					detailProfile.profile.PhotoURL = reservedParsingResult[JsonSerializer.IMAGE_URL_KEY_PHOTO];
 				}
 
-				if (reservedParsingResult.ContainsKey("thumbnailURL"))
+				if (reservedParsingResult.ContainsKey(JsonSerializer.IMAGE_URL_KEY_THUMBNAIL))
 				{
-					detailProfile.profile.ThumbnailURL = reservedParsingResult["thumbnailURL"];
+					detailProfile.profile.ThumbnailURL = reservedParsingResult[JsonSerializer.IMAGE_URL_KEY_THUMBNAIL];
 				}
 				
 				Talvovik.PunishmentInfo punishmentInfo;
