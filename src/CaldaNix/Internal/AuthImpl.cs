@@ -381,11 +381,11 @@ namespace CaldaNix.Internal
             // On failure the session flags, token, ticket and player data are left as they were.
             if (result.IsSuccess())
             {
-                    // Clearing IsLoggedIn also ends the heartbeat coroutine at its next waiting
-                    // frame.
-                    OrangeGameInfo.IsLoggedIn = false;
+                // Clearing IsLoggedIn also ends the heartbeat coroutine at its next waiting
+                // frame.
+                OrangeGameInfo.IsLoggedIn = false;
                 OrangeGameInfo.LoggedInType = "";
-                PlayerInfo.Instance.@Clear();
+                PlayerInfo.Instance.Clear();
                 OrangeGameInfo.AuthTicket = "";
                 OrangeGameInfo.GameInfoString = "";
                 OrangeLink.Close();

@@ -111,9 +111,7 @@ namespace CaldaNix.Internal
 			biInfo.Add("countrycode", "ZZ");
 			biInfo.Add("marketcode", "");
 
-			string json = JsonMapper.ToJson(biInfo);
-
-			return json;
+			return JsonMapper.ToJson(biInfo);
 		}
 
 		/// <summary>

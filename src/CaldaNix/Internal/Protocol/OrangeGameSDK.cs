@@ -935,8 +935,7 @@ namespace CaldaNix.Internal.Protocol
 
             // Example: an offset of minus five hours gives "-05:00:00", then hour "-05" and min
             // "00", and so "UTC-05:00".
-            String offset = String.Format("UTC{0}:{1}", hour, min);
-            return offset;
+            return String.Format("UTC{0}:{1}", hour, min);
         }   //GetUTCOffset
 
         /// <summary>

@@ -68,7 +68,6 @@ namespace CaldaNix.Internal.Protocol
 					profileInfo.MemberNo = pair.Value.memberNo;
 					profileInfo.Nickname = pair.Value.nickname;
 					profileInfo.LastLoggedInTime = pair.Value.lastLoginTime;
-					profileInfo.IsOnline = pair.Value.online;
 
 					// Photo and thumbnail URLs travel inside the reserved JSON; a missing key
 					// leaves that property unset.

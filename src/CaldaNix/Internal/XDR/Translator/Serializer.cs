@@ -22,7 +22,7 @@ namespace CaldaNix.Internal.XDR.Translator
 
         public static bool LoadBoolean(BinaryReader stream)
         {
-            return (bool)stream.ReadBoolean();
+            return stream.ReadBoolean();
         }
 
 
@@ -35,7 +35,7 @@ namespace CaldaNix.Internal.XDR.Translator
 
         public static sbyte LoadSByte(BinaryReader stream)
         {
-            return (sbyte)stream.ReadSByte();
+            return stream.ReadSByte();
         }
 
 
