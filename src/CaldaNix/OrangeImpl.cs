@@ -157,8 +157,8 @@ namespace CaldaNix
         
         private void CreateObject()
         {
-            GameObject launchingObj = new GameObject(OrangeObject.OBJECT_NAME);
-            launchingObj.AddComponent(typeof(OrangeObject));
+            GameObject orangeObj = new GameObject(OrangeObject.OBJECT_NAME);
+            orangeObj.AddComponent(typeof(OrangeObject));
         }
         
         private void LoadComponent()

@@ -417,8 +417,8 @@ namespace CaldaNix.Internal
             }
             else if (result.Code == (int)ResultCode.RESULT_SERVER_ERROR && result.DetailCode == 1310831)
             {
-                // The code logs detail code 1310831 under RESULT_SERVER_ERROR as a
-                // punished user. The failure still reaches the caller unchanged through OnLogin.
+                // Server status 1310831 marks a punished user. It is only logged; the failure
+                // still reaches the caller unchanged through OnLogin.
                 OrangeLog.Debug("Player is a punished user");
             }
 

@@ -188,18 +188,18 @@ namespace CaldaNix.Internal
 			if (JsonDataContainsKey(jdata, "idpInfo")) {
 				JsonData idpInfo = jdata ["idpInfo"];
 				if (JsonDataContainsKey(idpInfo, "facebook")) {
-					JsonData toastInfo = idpInfo ["facebook"];
-					if (JsonDataContainsKey(toastInfo, "channelId"))
-						launchingInfo.Add (LNC_KEY_FB_APP_ID, (string)toastInfo ["channelId"]);
-					if (JsonDataContainsKey(toastInfo, "channelSecret"))
-						launchingInfo.Add (LNC_KEY_FB_APP_SECRET, (string)toastInfo ["channelSecret"]);
+					JsonData providerInfo = idpInfo ["facebook"];
+					if (JsonDataContainsKey(providerInfo, "channelId"))
+						launchingInfo.Add (LNC_KEY_FB_APP_ID, (string)providerInfo ["channelId"]);
+					if (JsonDataContainsKey(providerInfo, "channelSecret"))
+						launchingInfo.Add (LNC_KEY_FB_APP_SECRET, (string)providerInfo ["channelSecret"]);
 				}
 				if (JsonDataContainsKey(idpInfo, "hangame")) {
-					JsonData toastInfo = idpInfo ["hangame"];
-					if (JsonDataContainsKey(toastInfo, "channelId"))
-						launchingInfo.Add (LNC_KEY_HG_APP_ID, (string)toastInfo ["channelId"]);
-					if (JsonDataContainsKey(toastInfo, "channelSecret"))
-						launchingInfo.Add (LNC_KEY_HG_APP_SECRET, (string)toastInfo ["channelSecret"]);
+					JsonData providerInfo = idpInfo ["hangame"];
+					if (JsonDataContainsKey(providerInfo, "channelId"))
+						launchingInfo.Add (LNC_KEY_HG_APP_ID, (string)providerInfo ["channelId"]);
+					if (JsonDataContainsKey(providerInfo, "channelSecret"))
+						launchingInfo.Add (LNC_KEY_HG_APP_SECRET, (string)providerInfo ["channelSecret"]);
 				}
 				if (JsonDataContainsKey(idpInfo, "toast")) {
 					JsonData toastInfo = idpInfo ["toast"];
